@@ -22,6 +22,9 @@ public class JobTests
         return string.Join("\n", rows[top..(bottom + 1)].Select(row => row[left..(right + 1)]));
     }
 
+    // The live cells' indices, in board order.
+    internal static int[] Live(Scene scene) => Enumerable.Range(0, scene.Cells.Count).Where(i => scene.Cells[i].isOn).ToArray();
+
     // Clears the board and clicks the given cells, as (row, column).
     void Draw(params (int row, int column)[] cells)
     {
@@ -189,8 +192,8 @@ public class JobTests
         Controller.RandomCreate5Cells();
         Assert.Equal(6, scene.Cells.Count(cell => cell.isOn));
         Controller.RandomCreate20Cells();
-        var live = Enumerable.Range(0, scene.Cells.Count).Where(i => scene.Cells[i].isOn).ToList();
-        Assert.Equal(26, live.Count);
+        var live = Live(scene);
+        Assert.Equal(26, live.Length);
         Assert.All(live, i => Assert.InRange(i / Scene.Columns, 23, 52));
         Assert.All(live, i => Assert.InRange(i % Scene.Columns, 15, 34));
     }

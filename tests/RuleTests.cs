@@ -6,8 +6,6 @@ public class RuleTests
 {
     readonly Scene scene = new Scene();
 
-    int[] Live() => Enumerable.Range(0, scene.Cells.Count).Where(i => scene.Cells[i].isOn).ToArray();
-
     [Fact]
     public void RleReaderReadsRunsRowEndsAndLongCounts()
     {
@@ -31,6 +29,6 @@ public class RuleTests
         foreach (var i in cells) scene.Cells[i].isOn = true;
         scene.Controller.RunOneStep();
         // Each corner fills to a block; each blinker keeps its middle and gains the inner cell beside it.
-        Assert.Equal(new[] { 0, 1, 21, 48, 49, 50, 51, 71, 98, 99, 550, 551, 598, 599, 3650, 3651, 3671, 3698, 3699, 3700, 3701, 3721, 3748, 3749 }, Live());
+        Assert.Equal(new[] { 0, 1, 21, 48, 49, 50, 51, 71, 98, 99, 550, 551, 598, 599, 3650, 3651, 3671, 3698, 3699, 3700, 3701, 3721, 3748, 3749 }, JobTests.Live(scene));
     }
 }

@@ -67,7 +67,7 @@ namespace UnityEngine
         // Calls the named method, private ones too, on each MonoBehaviour of this object.
         public void SendMessage(string methodName, object value = null)
         {
-            foreach (var component in components.ToArray())
+            foreach (var component in components)
             {
                 if (component is not MonoBehaviour) continue;
                 var method = component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
