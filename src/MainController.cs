@@ -325,7 +325,7 @@ public class MainController : MonoBehaviour
     public void BeginRun()
     {
         //将进化历史记录下来
-        if (currentStep == 0)
+        if (historyList.Count == 0)
         {
             historyList.Add(getCurrentLives());
         }
@@ -346,7 +346,7 @@ public class MainController : MonoBehaviour
     public void RunOneStep()
     {
         //将进化历史记录下来
-        if (currentStep == 0)
+        if (historyList.Count == 0)
         {
             historyList.Add(getCurrentLives());
         }

@@ -125,6 +125,15 @@ public class JobTests
         Controller.BeginRun();
         for (int i = 0; i < 10; i++) scene.Root.SendMessage("FixedUpdate");
         Assert.Equal("13", Controller.WholeSteps.text);
+
+        // Run pressed twice, then stop, before the first generation: generation 0 is kept once.
+        Blinker();
+        Controller.BeginRun();
+        Controller.BeginRun();
+        Controller.StopRun();
+        Controller.RunOneStep();
+        Controller.RunOneStep();
+        Assert.Equal(Across, Shape(scene));
     }
 
     [Fact]
