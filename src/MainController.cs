@@ -470,9 +470,9 @@ public class MainController : MonoBehaviour
     {
         // SpeedText must hold one of 1, 4, 20 or 60. The steps go 1 -> 4 -> 20 -> 60, and the top
         // value stays unchanged.
-        int newSpeed = Convert.ToInt32(SpeedText.text);
+        int currentSpeed = Convert.ToInt32(SpeedText.text);
 
-        switch (newSpeed)
+        switch (currentSpeed)
         {
             case 1:
                 SpeedText.text = "4";
@@ -492,9 +492,9 @@ public class MainController : MonoBehaviour
     public void SpeedDown()
     {
         // Steps down through 60 -> 20 -> 4 -> 1, and 1 stays unchanged.
-        int newSpeed = Convert.ToInt32(SpeedText.text);
+        int currentSpeed = Convert.ToInt32(SpeedText.text);
 
-        switch (newSpeed)
+        switch (currentSpeed)
         {
             case 4:
                 SpeedText.text = "1";
@@ -528,10 +528,10 @@ public class MainController : MonoBehaviour
             int indexColumn = UnityEngine.Random.Range(0, 20);
             // Seeds only inside a 30 by 20 block: rows 23 to 52 and columns 15 to 34. For example,
             // row 0, column 0 gives 50 * 23 + 15 = 1165.
-            int cellCount = n * (23 + indexRow) + 15 + indexColumn;
-            if (!CellToggles[cellCount].isOn)
+            int cellIndex = n * (23 + indexRow) + 15 + indexColumn;
+            if (!CellToggles[cellIndex].isOn)
             {
-                CellToggles[cellCount].isOn = true;
+                CellToggles[cellIndex].isOn = true;
                 i++;
             }
         }
@@ -550,10 +550,10 @@ public class MainController : MonoBehaviour
             int indexRow = UnityEngine.Random.Range(0, 30);//Unity的Random生成的是半开区间
             int indexColumn = UnityEngine.Random.Range(0, 20);
             // Same seeding block as RandomCreate5Cells: rows 23 to 52, columns 15 to 34.
-            int cellCount = n * (23 + indexRow) + 15 + indexColumn;
-            if (!CellToggles[cellCount].isOn)
+            int cellIndex = n * (23 + indexRow) + 15 + indexColumn;
+            if (!CellToggles[cellIndex].isOn)
             {
-                CellToggles[cellCount].isOn = true;
+                CellToggles[cellIndex].isOn = true;
                 i++;
             }
         }
@@ -652,12 +652,12 @@ public class MainController : MonoBehaviour
         }
 
         //获取每个细胞周围的存活情况
-        List<int> func = GetLivesOfAround();
+        List<int> livesOfAround = GetLivesOfAround();
         //添加至链表(按照基本规则来决定生死)
         List<bool> resultList = new List<bool>();
         for (int i = 0; i < CellList.Count; i++)
         {
-            bool result = FundamentalRule(i, func[i]);
+            bool result = FundamentalRule(i, livesOfAround[i]);
             resultList.Add(result);
         }
 
@@ -793,12 +793,12 @@ public class MainController : MonoBehaviour
         Int32 indexOfx = str.IndexOf("=");
         Int32 indexOfy = str.IndexOf("=", indexOfx + 1);
         Int32 indexCommaX = str.IndexOf(",");
-        Int32 indexColonY = str.IndexOf(",", indexCommaX + 1);
+        Int32 indexCommaY = str.IndexOf(",", indexCommaX + 1);
         // Adding 5 points at the final '3' of "B3/S23", so Substring(index + 1) starts at the
         // first cell token. Only strings that contain exactly this rule text are parsed correctly.
         Int32 index = str.IndexOf("B3/S23") + 5;
         Int32 x = Convert.ToInt32(str.Substring(indexOfx + 1, indexCommaX - indexOfx - 1));
-        Int32 y = Convert.ToInt32(str.Substring(indexOfy + 1, indexColonY - indexOfy - 1));
+        Int32 y = Convert.ToInt32(str.Substring(indexOfy + 1, indexCommaY - indexOfy - 1));
         string getStr = str.Substring(index + 1).Replace(" ", "").Replace("\n", "");
         // Drops the terminating '!' before splitting into rows on '$'.
         string[] rows = getStr.Substring(0, getStr.Length - 1).Split('$');
