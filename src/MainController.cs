@@ -35,7 +35,7 @@ public class MainController : MonoBehaviour
     //生命历史列表
     private List<List<bool>> historyList = new List<List<bool>>();
     private int currentStep;//当前的轮次
-    private int getPreviousTimes;//下一步，上一步点击后的下一步
+    private int stepsBack;//下一步，上一步点击后的下一步
 
     private GameObject CellPanel;
     private Image[] Cells;
@@ -334,7 +334,7 @@ public class MainController : MonoBehaviour
         ifRun = true;
         // Returns to the newest generation, because running always continues from
         // historyList[currentStep].
-        getPreviousTimes = 0;
+        stepsBack = 0;
         RunButton.gameObject.GetComponent<Image>().color = Color.grey;
         PreviousStepButton.gameObject.SetActive(false);
         NextStepButton.gameObject.SetActive(false);
@@ -350,7 +350,7 @@ public class MainController : MonoBehaviour
         {
             historyList.Add(getCurrentLives());
         }
-        getPreviousTimes = 0;
+        stepsBack = 0;
         ShowSteps.text = currentStep + "/";
         CalculateResult();
 
@@ -364,7 +364,7 @@ public class MainController : MonoBehaviour
     {
         ifRun = false;
         StopButton.gameObject.SetActive(false);
-        getPreviousTimes = 0;
+        stepsBack = 0;
         RunButton.gameObject.GetComponent<Image>().color = Color.white;
         PreviousStepButton.gameObject.SetActive(true);
         NextStepButton.gameObject.SetActive(true);
@@ -374,36 +374,36 @@ public class MainController : MonoBehaviour
     public void PreviousStep()
     {
         //先判断是否为0 是的话 禁止运行
-        if (currentStep - getPreviousTimes - 1 < 0 || historyList.Count == 0)
+        if (currentStep - stepsBack - 1 < 0 || historyList.Count == 0)
             return;
 
-        getPreviousTimes++;
+        stepsBack++;
         List<bool> list;
-        list = historyList[(currentStep - getPreviousTimes)];
+        list = historyList[(currentStep - stepsBack)];
         for (int i = 0; i < list.Count; i++)
         {
             CellToggles[i].isOn = list[i];
         }
-        ShowSteps.text = (currentStep - getPreviousTimes).ToString() + "/";
+        ShowSteps.text = (currentStep - stepsBack).ToString() + "/";
     }
 
     public void NextStep()
     {
         //步数落后于当前步数时才可运行
-        if (currentStep < getPreviousTimes || historyList.Count == 0)
+        if (currentStep < stepsBack || historyList.Count == 0)
             return;
 
-        if(getPreviousTimes >= 1)
-            getPreviousTimes--;
+        if(stepsBack >= 1)
+            stepsBack--;
 
         List<bool> list;
 
-        list = historyList[(currentStep - getPreviousTimes)];
+        list = historyList[(currentStep - stepsBack)];
         for (int i = 0; i < list.Count; i++)
         {
             CellToggles[i].isOn = list[i];
         }
-        ShowSteps.text = (currentStep - getPreviousTimes).ToString() + "/";
+        ShowSteps.text = (currentStep - stepsBack).ToString() + "/";
     }
 
     public void BackToInit()
@@ -418,7 +418,7 @@ public class MainController : MonoBehaviour
                 CellToggles[i].isOn = list[i];
             }
         }
-        StopAndClear();
+        ClearHistory();
         ReturnZeroNumText();
         WholeSteps.text = "0";
         RunButton.gameObject.GetComponent<Image>().color = Color.white;
@@ -430,7 +430,7 @@ public class MainController : MonoBehaviour
     public void ClearAll()
     {
         ifRun = false;
-        StopAndClear();
+        ClearHistory();
         ReturnZeroNumText();
         WholeSteps.text = "0";
         for (int i = 0; i < CellToggles.Count; i++)
@@ -443,11 +443,11 @@ public class MainController : MonoBehaviour
         RunOneStepButton.gameObject.SetActive(true);
     }
 
-    private void StopAndClear()
+    private void ClearHistory()
     {
         historyList.Clear();
         currentStep = 0;
-        getPreviousTimes = 0;
+        stepsBack = 0;
     }
 
     public void IncreasePanel()
@@ -629,7 +629,7 @@ public class MainController : MonoBehaviour
         // The step display must be reset together with the offset, or it would show a step that no
         // longer exists.
         ShowSteps.text = "0/";//必须重置现在运行到第几步
-        getPreviousTimes = 0;
+        stepsBack = 0;
     }
 
     private List<bool> getCurrentLives()
@@ -668,7 +668,7 @@ public class MainController : MonoBehaviour
             historyList.Add(resultList);
             currentStep++;
             WholeSteps.text = currentStep.ToString();
-            ShowSteps.text = (currentStep - getPreviousTimes).ToString() + "/";
+            ShowSteps.text = (currentStep - stepsBack).ToString() + "/";
         }
 
     }
