@@ -378,8 +378,7 @@ public class MainController : MonoBehaviour
             return;
 
         stepsBack++;
-        List<bool> list;
-        list = historyList[(currentStep - stepsBack)];
+        List<bool> list = historyList[currentStep - stepsBack];
         for (int i = 0; i < list.Count; i++)
         {
             CellToggles[i].isOn = list[i];
@@ -396,9 +395,7 @@ public class MainController : MonoBehaviour
         if(stepsBack >= 1)
             stepsBack--;
 
-        List<bool> list;
-
-        list = historyList[(currentStep - stepsBack)];
+        List<bool> list = historyList[currentStep - stepsBack];
         for (int i = 0; i < list.Count; i++)
         {
             CellToggles[i].isOn = list[i];
@@ -598,20 +595,18 @@ public class MainController : MonoBehaviour
             FormulaText.text = "B" + strB + "/S" + strS;
 
             B_list.Clear();
-            string strb = strB;
-            for (int i = 0; i < strb.Length; i++)
+            for (int i = 0; i < strB.Length; i++)
             {
-                char c = strb[i];
+                char c = strB[i];
                 // Each character is a single digit, so every entry is a neighbour count from 0 to
                 // 8.
                 Int32 num = Convert.ToInt32(c.ToString());
                 B_list.Add(num);
             }
             S_list.Clear();
-            strb = strS;
-            for (int i = 0; i < strb.Length; i++)
+            for (int i = 0; i < strS.Length; i++)
             {
-                char c = strb[i];
+                char c = strS[i];
                 Int32 num = Convert.ToInt32(c.ToString());
                 S_list.Add(num);
             }
@@ -657,8 +652,7 @@ public class MainController : MonoBehaviour
         List<bool> resultList = new List<bool>();
         for (int i = 0; i < CellList.Count; i++)
         {
-            bool result = FundamentalRule(i, livesOfAround[i]);
-            resultList.Add(result);
+            resultList.Add(FundamentalRule(i, livesOfAround[i]));
         }
 
 
